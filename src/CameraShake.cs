@@ -1,0 +1,45 @@
+using UnityEngine;
+
+/// <summary>
+/// Jitters the transform around its position at enable time while shakeDuration is positive.
+/// </summary>
+public class CameraShake : MonoBehaviour
+{
+    public Transform camTransform;
+    Vector3 oriPos;
+
+    public float shakeDuration = 0f;
+
+    public float shakeAmount = 0.7f;
+    public float decreaseFactor = 1f;
+
+    void Awake()
+    {
+        if (camTransform == null)
+        {
+            camTransform = GetComponent(typeof(Transform)) as Transform;
+        }
+    }
+
+    void OnEnable()
+    {
+        // The rest position is captured once on enable; moving the camera later does not update
+        // it.
+        oriPos = camTransform.localPosition;
+    }
+
+    void Update()
+    {
+        if (shakeDuration > 0)
+        {
+            camTransform.localPosition = oriPos + Random.insideUnitSphere * shakeAmount;
+
+            shakeDuration -= Time.deltaTime * decreaseFactor;
+        }
+        else
+        {
+            // Clamps a negative leftover to zero so the next shake starts from a clean duration.
+            shakeDuration = 0f;
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty component, possibly used only as a scene marker.
+/// </summary>
+public class JumpButton : MonoBehaviour
+{
+}

@@ -1,0 +1,21 @@
+using UnityEngine;
+
+public class Pickup : MonoBehaviour 
+{	
+	private Rigidbody2D obstacleRigidbody;
+
+	void Start () 
+	{
+		obstacleRigidbody = GetComponent<Rigidbody2D>();		
+	}
+
+    void OnTriggerEnter2D(Collider2D otherCollider)
+    {
+        // Pickups that leave the screen uncollected are removed when they reach the destroyer
+        // trigger.
+        if (otherCollider.gameObject.tag == "PickupDestroyer")
+        {
+            Destroy(this.gameObject);
+        }
+    }
+}
