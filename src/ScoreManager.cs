@@ -197,7 +197,7 @@ public class ScoreManager : MonoBehaviour {
             GameObject.Find("HQLevel").GetComponent<Text>().text = "Level: " + hqLevel.ToString();
             GameObject.Find("HQProduction").GetComponent<Text>().text = "Production: " + production.ToString() + "/week";
             GameObject.Find("HQCost").GetComponent<Text>().text = "Maximum level";
-            GameObject.Find("Update").SetActive(false);
+            GameObject.Find("Update")?.SetActive(false);
         }
         else
         {

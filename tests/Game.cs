@@ -10,6 +10,9 @@ static class Game
 {
     public static string Screen;
 
+    /// <summary>From the start of a new game: the map appears, the opening dialogue types and is clicked through.</summary>
+    public static readonly string[] OpeningDialogue = { "wait 4.4", "click Button", "click Button", "wait 1", "click Button", "wait 1" };
+
     public static void Start(int seed = 1)
     {
         ScoreManager.hqLevel = -1;
@@ -28,8 +31,11 @@ static class Game
     /// <summary>Types the commands and returns the last screen; fails on any exception the scripts threw.</summary>
     public static string Run(params string[] commands)
     {
-        foreach (string command in commands) Screen = Host.Execute(command);
-        Assert.True(PlayerLoop.Exceptions.Count == 0, string.Join("\n", PlayerLoop.Exceptions.Select(e => e.ToString())));
+        foreach (string command in commands)
+        {
+            Screen = Host.Execute(command);
+            Assert.True(PlayerLoop.Exceptions.Count == 0, command + "\n" + Screen);
+        }
         return Screen;
     }
 
