@@ -360,7 +360,7 @@ public class TradeManager : MonoBehaviour
             // at least three entries.
             for (int i = 0; i < tradeToggles.Length - 1; i++)
             {
-                tradeToggles[i].GetComponentInChildren<Text>().text = availableTerms[i].name;
+                tradeToggles[i].GetComponentInChildren<Text>(true).text = availableTerms[i].name;
             }
             for (int i = 0; i < effectsOnRisk.Length - 1; i++)
             {
@@ -390,7 +390,7 @@ public class TradeManager : MonoBehaviour
             CenterAvailableToggles();
             for (int i = 0; i < tradeToggles.Length - 1; i++)
             {
-                tradeToggles[i].GetComponentInChildren<Text>().text = availableTerms[i].name;
+                tradeToggles[i].GetComponentInChildren<Text>(true).text = availableTerms[i].name;
             }
             for (int i = 0; i < effectsOnRisk.Length - 1; i++)
             {
@@ -415,7 +415,7 @@ public class TradeManager : MonoBehaviour
             CenterAvailableToggles();
             for (int i = 0; i < tradeToggles.Length - 1; i++)
             {
-                tradeToggles[i].GetComponentInChildren<Text>().text = availableTerms[i].name;
+                tradeToggles[i].GetComponentInChildren<Text>(true).text = availableTerms[i].name;
             }
             for (int i = 0; i < effectsOnRisk.Length - 1; i++)
             {
@@ -515,7 +515,7 @@ public class TradeManager : MonoBehaviour
                     image.color = new Color(1f, 1f, 1f, alpha);
             }
 
-            tradeToggles[i].GetComponentInChildren<Text>().color = new Color(0f, 0f, 0f, alpha);
+            tradeToggles[i].GetComponentInChildren<Text>(true).color = new Color(0f, 0f, 0f, alpha);
         }
     }
     /// <summary>
