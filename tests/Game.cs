@@ -81,6 +81,16 @@ static class Game
         Run("wait 3.5");
     }
 
+    /// <summary>The minigame of a later week at this HQ level, loaded the way the week's summary loads it.</summary>
+    public static void StartMinigame(int hqLevel)
+    {
+        StartLateGame(products: 0);
+        ScoreManager.hqLevel = hqLevel;
+        ScoreManager.production = hqLevel * 200;
+        SceneManager.instance.LoadLevel("Minigame");
+        Run("wait 0.6");
+    }
+
     /// <summary>The countries of a continent that hold a trade offer.</summary>
     public static string[] Offers(string continent) =>
         Find(continent).GetComponent<ContinentScript>().Countries

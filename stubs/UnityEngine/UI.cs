@@ -60,7 +60,7 @@ namespace UnityEngine.UI
     {
         public Color color = Color.white;
 
-        /// <summary>Tweens the CanvasRenderer's alpha to the target, landing on it exactly.</summary>
+        /// <summary>Tweens the CanvasRenderer's alpha to the target, a step each frame from the first, landing on it exactly.</summary>
         public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
         {
             StopAllCoroutines();
@@ -70,7 +70,7 @@ namespace UnityEngine.UI
         static IEnumerator Fade(CanvasRenderer canvasRenderer, float target, float duration)
         {
             float start = canvasRenderer.GetAlpha();
-            for (float t = 0; t < duration; t += Time.deltaTime)
+            for (float t = Time.deltaTime; t < duration; t += Time.deltaTime)
             {
                 canvasRenderer.SetAlpha(start + (target - start) * (t / duration));
                 yield return null;
