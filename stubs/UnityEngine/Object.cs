@@ -263,7 +263,7 @@ namespace UnityEngine
         internal virtual void ResetRuntimeState() { }
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform parentValue;
         internal readonly List<Transform> children = new List<Transform>();
@@ -300,7 +300,6 @@ namespace UnityEngine
         }
 
         public Vector3 forward => Vector3.forward;
-        public int childCount => children.Count;
 
         /// <summary>A direct child by name, inactive ones too; '/' walks further down.</summary>
         public Transform Find(string n)
@@ -313,8 +312,6 @@ namespace UnityEngine
             }
             return t;
         }
-
-        public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 
         internal virtual void CopyTo(Transform other)
         {

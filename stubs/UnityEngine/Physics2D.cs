@@ -15,9 +15,7 @@ namespace UnityEngine
         None = 0,
         FreezePositionX = 1,
         FreezePositionY = 2,
-        FreezeRotation = 4,
-        FreezePosition = FreezePositionX | FreezePositionY,
-        FreezeAll = FreezePosition | FreezeRotation
+        FreezeRotation = 4
     }
 
     public class Rigidbody2D : Component
