@@ -105,7 +105,7 @@ public class MinigameTests
         Assert.Contains("Canvas/ExtraTimeText: +5", screen);
         Assert.Contains("ExtraTimeText", Game.Run("wait 1.5"));
         Assert.DoesNotContain("ExtraTimeText", Game.Run("wait 1.5"));
-        Assert.Empty(GameObject.FindGameObjectsWithTag("TimePickup").Where(p => p.GetComponent<Collider2D>().enabled == false));
+        Assert.DoesNotContain(GameObject.FindGameObjectsWithTag("TimePickup"), p => !p.GetComponent<Collider2D>().enabled);
 
         Game.StartMinigame(-1);
         Assert.Equal(10, master.productPickupMultiplier);
