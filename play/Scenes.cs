@@ -58,7 +58,7 @@ namespace Play
             return go;
         }
 
-        static Text Label(string name, Transform parent, string text = "") 
+        static Text Label(string name, Transform parent, string text = "")
         {
             Text label = Panel(name, parent).AddComponent<Text>();
             label.text = text;
