@@ -29,11 +29,7 @@ namespace UnityEngine
         public override string ToString() => name;
 
         /// <summary>Takes effect at the end of the frame.</summary>
-        public static void Destroy(Object obj)
-        {
-            if (obj is Component c && !(obj is Transform)) PlayerLoop.QueueDestroy(c);
-            else if (obj is GameObject go) PlayerLoop.QueueDestroy(go);
-        }
+        public static void Destroy(Object obj) => PlayerLoop.QueueDestroy((GameObject)obj);
 
         public static void DontDestroyOnLoad(Object obj)
         {

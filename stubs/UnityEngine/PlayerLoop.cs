@@ -143,15 +143,8 @@ namespace UnityEngine
             if (mb.enabled) mb.SendMessageToSelf("OnEnable", null);
         }
 
-        internal static void QueueDestroy(Object target)
+        internal static void QueueDestroy(GameObject go)
         {
-            GameObject go = target as GameObject ?? ((Component)target).gameObject;
-            if (target is Component c)
-            {
-                c.destroyed = true;
-                go.components.Remove(c);
-                return;
-            }
             go.pendingDestroy = true;
             destroyQueue.Add(go);
         }
