@@ -84,18 +84,26 @@ namespace Play
             catch (Exception e) { PlayerLoop.LogException(e); }
         }
 
-        /// <summary>The scene's name, every active, non-empty Text by its path, then what was logged.</summary>
+        /// <summary>
+        /// The scene's name, every active, non-empty Text by its path (with its world position when it
+        /// is not under the Canvas), the clip of every playing AudioSource, then what was logged.
+        /// </summary>
         public static string Screen()
         {
             var screen = new StringBuilder();
             screen.AppendLine("== " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name + " ==");
             foreach (Text text in UnityEngine.Object.FindObjectsOfType<Text>())
                 if (!string.IsNullOrEmpty(text.text))
-                    screen.AppendLine(PathOf(text.transform) + ": " + text.text.Replace("\n", " | "));
+                    screen.AppendLine(PathOf(text.transform) + ": " + text.text.Replace("\n", " | ") + WorldPosition(text.transform));
+            foreach (AudioSource source in UnityEngine.Object.FindObjectsOfType<AudioSource>())
+                if (source.isPlaying) screen.AppendLine("sound: " + source.clip.name);
             foreach (string logged in PlayerLoop.Log) screen.AppendLine("log: " + logged);
             PlayerLoop.Log.Clear();
             return screen.ToString();
         }
+
+        static string WorldPosition(Transform t) => PathOf(t).StartsWith("Canvas/") ? ""
+            : string.Format(CultureInfo.InvariantCulture, " at ({0:0.0}, {1:0.0})", t.position.x, t.position.y);
 
         static string PathOf(Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
     }

@@ -54,6 +54,7 @@ namespace Play
         {
             var go = new GameObject(name, typeof(RectTransform));
             if (parent != null) go.transform.parent = parent;
+            go.transform.localPosition = Vector3.zero;
             go.SetActive(active);
             return go;
         }
@@ -76,9 +77,9 @@ namespace Play
         }
 
         /// <summary>A marker object with a text saying what it is, so the screen shows it while it is active.</summary>
-        static GameObject Marker(string name, Transform parent, string text)
+        static GameObject Marker(string name, Transform parent, string text, bool active = true)
         {
-            GameObject go = Make(name, parent);
+            GameObject go = Make(name, parent, active: active);
             Label("Marker", go.transform, text);
             return go;
         }
@@ -276,9 +277,9 @@ namespace Play
             ButtonObject("Button", character.transform);
             manager.moneyShower = Panel("MoneyShower", character.transform, false);
             manager.CharacterObject = character;
-            manager.productsHand = Panel("ProductsHand", ui, false);
-            manager.riskHand = Panel("RiskHand", ui, false);
-            manager.profitHand = Panel("ProfitHand", ui, false);
+            manager.productsHand = Marker("ProductsHand", ui, "(hand)", false);
+            manager.riskHand = Marker("RiskHand", ui, "(hand)", false);
+            manager.profitHand = Marker("ProfitHand", ui, "(hand)", false);
         }
 
         static void BuildSummary(Transform ui)
@@ -344,6 +345,7 @@ namespace Play
             body.constraints = RigidbodyConstraints2D.FreezePositionX | RigidbodyConstraints2D.FreezeRotation;
             playerObject.AddComponent<BoxCollider2D>();
             playerObject.AddComponent<Animator>();
+            Label("Marker", playerObject.transform, "(player)");
             Player player = playerObject.AddComponent<Player>();
             player.master = master;
             player.ExtraTimeAnimatedText = master.ExtraTimeAnimatedText;
@@ -361,8 +363,8 @@ namespace Play
 
             PickupSpawner pickups = Make("PickupSpawner", null, 9, -2).AddComponent<PickupSpawner>();
             pickups.master = master;
-            pickups.productPickup = PlayerLoop.MakePrefab(() => Pickup("ProductPickup"));
-            pickups.timePickup = PlayerLoop.MakePrefab(() => Pickup("TimePickup"));
+            pickups.productPickup = PlayerLoop.MakePrefab(() => Pickup("ProductPickup", "(product)"));
+            pickups.timePickup = PlayerLoop.MakePrefab(() => Pickup("TimePickup", "(time)"));
             pickups.pickupSprites = Art("Pickup", 3);
 
             GameObject endObject = Panel("EndScreen", ui, false);
@@ -384,7 +386,7 @@ namespace Play
             Label("InfoText", character.transform);
             ButtonObject("Button", character.transform);
             tutorial.tutorialCharacter = character;
-            tutorial.tutorialHand = Panel("TutorialHand", ui);
+            tutorial.tutorialHand = Marker("TutorialHand", ui, "(hand)");
             tutorial.darkbg = Panel("DarkBg", ui);
             tutorial.timerbg = Panel("TimerBg", ui, false);
             tutorial.mgTutorial = new[] { new CharacterTexts { Text = "mgTutorial line 1" }, new CharacterTexts { Text = "mgTutorial line 2" } };
@@ -414,14 +416,16 @@ namespace Play
             body.constraints = RigidbodyConstraints2D.FreezePositionY | RigidbodyConstraints2D.FreezeRotation;
             go.AddComponent<SpriteRenderer>();
             go.AddComponent<Obstacle>();
+            Label("Marker", go.transform, "(crate)");
             Make("Top", go.transform, 0, 0.5f, "Obstacle").AddComponent<BoxCollider2D>().size = new Vector2(0.9f, 0.2f);
             Trigger(Make("Front", go.transform, 0, -0.05f, "Obstacle"), 1, 0.9f);
             return go;
         }
 
-        static GameObject Pickup(string tag)
+        static GameObject Pickup(string tag, string marker)
         {
             GameObject go = Make(tag, tag: tag);
+            Label("Marker", go.transform, marker);
             Trigger(go, 0.5f, 0.5f);
             go.AddComponent<SpriteRenderer>();
             go.AddComponent<ParticleSystem>();
