@@ -210,12 +210,15 @@ namespace Play
             trade.effectsOnRisk = new Text[4];
             trade.effectsOnProfit = new Text[4];
             trade.infoButtons = new GameObject[4];
+            ToggleGroup group = window.AddComponent<ToggleGroup>();
+            group.allowSwitchOff = true;
             for (int i = 0; i < 4; i++)
             {
                 GameObject toggle = Panel("Toggle" + (i + 1), w);
                 toggle.AddComponent<Image>();
                 Action call = onToggle[i];
                 toggle.AddComponent<Toggle>().onValueChanged.AddListener(on => call());
+                toggle.GetComponent<Toggle>().group = group;
                 ((RectTransform)toggle.transform).anchoredPosition = new Vector2(0, 120 - i * 80);
                 Label("Label", toggle.transform);
                 trade.effectsOnRisk[i] = Label("RiskEffect", toggle.transform);

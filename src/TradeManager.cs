@@ -469,7 +469,10 @@ public class TradeManager : MonoBehaviour
         {
             if (currentTrade.buyerCondition.name == current[i].name)
             {
+                pages[currentPage - 1].isTermChosen = true;
                 tradeToggles[i].GetComponent<Toggle>().isOn = true;
+                if (pages[currentPage - 1].selectedTerm != current[i])
+                    ActivateTradeTerm(current[i]);
 
                 // currentPage is at least 1 here, because this method runs only from the incoterm
                 // and payment pages.
@@ -482,7 +485,6 @@ public class TradeManager : MonoBehaviour
                     toggle.GetComponent<Toggle>().interactable = false;
                 }
 
-                pages[currentPage - 1].isTermChosen = true;
                 pages[currentPage - 1].selectedTerm = currentTrade.buyerCondition;
 
                 // buyerCond tells NextPage not to clear the toggles, so the locked choice stays

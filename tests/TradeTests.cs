@@ -70,9 +70,14 @@ public class TradeTests
         Assert.Contains("Toggle2/Label: CFR", screen);
         Assert.Contains("Toggle3/Label: DAT", screen);
         Assert.Contains("Toggle4/Label: DDP", screen);
-        screen = Game.Run("click Toggle4", "click LeftArrow");
+        screen = Game.Run("click Toggle4", "click Toggle2");
+        Assert.Contains($"TradeWindow/Risk: {Mathf.Round(trade.countryRisk + trade.variableRisk * 0.8f * 0.85f)}%", screen);
+        Assert.Contains($"TradeWindow/Profit: {Mathf.Round(trade.productAmount * 10 * 0.8f)}€", screen);
+        Assert.Equal("2", string.Concat("1234".Where(i => Game.Get<Toggle>("Toggle" + i).isOn)));
+        screen = Game.Run("click LeftArrow");
         Assert.Contains("Term: Choose a Forwarder", screen);
         Assert.Contains($"TradeWindow/Risk: {Mathf.Round(shipRisk)}%", screen);
+        Assert.Contains($"TradeWindow/Profit: {Mathf.Round(trade.productAmount * 10 * 0.9f)}€", screen);
         Assert.True(Game.Get<Toggle>("Toggle2").isOn);
 
         screen = Game.Run("click RightArrow", "click Toggle1", "click RightArrow");
@@ -130,9 +135,11 @@ public class TradeTests
         trade.buyerCondition = TradeTermCreator.instance.paymentMethods[1];
         string screen = Game.Run("click " + country);
         Assert.Contains("BuyerCondition: Collection", screen);
-        Game.Run("click RightArrow", "click Toggle1", "click RightArrow", "click Toggle1");
+        Game.Run("click RightArrow", "click Toggle1", "click RightArrow", "click Toggle4");
         screen = Game.Run("click RightArrow");
-        Assert.True(Game.Get<Toggle>("Toggle2").isOn);
+        Assert.Equal("2", string.Concat("1234".Where(i => Game.Get<Toggle>("Toggle" + i).isOn)));
+        Assert.Contains($"TradeWindow/Risk: {Mathf.Round(trade.countryRisk + trade.variableRisk * 0.9f * 0.7f * 0.9f)}%", screen);
+        Assert.Contains($"TradeWindow/Profit: {Mathf.Round(trade.estimatedProfit * 0.65f)}€", screen);
         Assert.All(new[] { "Toggle1", "Toggle2", "Toggle3", "Toggle4" }, t => Assert.False(Game.Get<Toggle>(t).interactable));
         Assert.Equal(1, TradeManager.instance.pages[2].toggle);
         screen = Game.Run("click Toggle3", "click RightArrow");

@@ -108,18 +108,45 @@ namespace UnityEngine.UI
         public class ToggleEvent : UnityEvent<bool> { }
         public ToggleEvent onValueChanged = new ToggleEvent();
         bool value;
+        ToggleGroup groupValue;
 
-        /// <summary>Calls onValueChanged only when the value changes.</summary>
+        public ToggleGroup group
+        {
+            get => groupValue;
+            set
+            {
+                groupValue?.toggles.Remove(this);
+                groupValue = value;
+                value?.toggles.Add(this);
+            }
+        }
+
+        bool InActiveGroup => groupValue != null && groupValue.enabled && groupValue.gameObject.activeInHierarchy && gameObject.activeInHierarchy;
+
+        /// <summary>
+        /// Calls onValueChanged only when the value changes. In an active group, turning on first
+        /// turns off the group's other toggles; without allowSwitchOff the last one on stays on.
+        /// </summary>
         public bool isOn
         {
             get => value;
             set
             {
                 if (this.value == value) return;
+                if (!value && InActiveGroup && !groupValue.allowSwitchOff && !groupValue.toggles.Exists(t => t != this && t.isOn)) return;
                 this.value = value;
+                if (value && InActiveGroup)
+                    foreach (Toggle other in groupValue.toggles.ToArray())
+                        if (other != this) other.isOn = false;
                 onValueChanged.Invoke(value);
             }
         }
+    }
+
+    public class ToggleGroup : MonoBehaviour
+    {
+        public bool allowSwitchOff;
+        internal readonly List<Toggle> toggles = new List<Toggle>();
     }
 }
 
