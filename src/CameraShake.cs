@@ -35,6 +35,9 @@ public class CameraShake : MonoBehaviour
             camTransform.localPosition = oriPos + Random.insideUnitSphere * shakeAmount;
 
             shakeDuration -= Time.deltaTime * decreaseFactor;
+            // The shake that runs out puts the camera back at its rest position.
+            if (shakeDuration <= 0)
+                camTransform.localPosition = oriPos;
         }
         else
         {

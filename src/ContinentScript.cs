@@ -89,7 +89,10 @@ public class ContinentScript : MonoBehaviour
 
             // Only continents above level 1 get the repeating shake hint.
             if (unlockLevel > 1)
+            {
+                CancelInvoke();
                 InvokeRepeating("LockShake", 1f, 1f);
+            }
 
             if (!hasCreatedTrades)
             {

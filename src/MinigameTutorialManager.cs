@@ -72,7 +72,7 @@ public class MinigameTutorialManager : MonoBehaviour
         InfoPanelText.fontSize = info.fontSize;
         // This writes to the data asset after the label size has already been set, so it only
         // affects the next time the entry is shown.
-        if (info.fontSize > 10) info.fontSize = 49;
+        if (info.fontSize < 10) info.fontSize = 49;
         InfoPanelText.alignment = TextAnchor.UpperCenter;
         InfoPanelText.fontStyle = FontStyle.Bold;
 

@@ -15,7 +15,7 @@ public class SceneManager : MonoBehaviour {
     void Awake()
     {
         // Only needed for script call scene loading
-        fadescript = FindObjectOfType<Fade>().GetComponent<Fade>();
+        fadescript = FindObjectOfType<Fade>();
         MakeSingleton();
     }
 
@@ -31,7 +31,7 @@ public class SceneManager : MonoBehaviour {
     void OnLevelWasLoaded()
     {
         // For fading purposes
-        fadescript = FindObjectOfType<Fade>().GetComponent<Fade>();
+        fadescript = FindObjectOfType<Fade>();
         CheckIfSplashScreen();
     }
 

@@ -109,13 +109,13 @@ public class SummaryManager : MonoBehaviour {
                     }
                 }
 
-                // Re-evaluated on every step; the value from the step that snaps decides between
-                // the win message and the next minigame.
-                bool won = CheckForGameWin();
-                ScoreManager.gameWon = CheckForGameWin();
                 if (ScoreManager.currency >= myHelper - 100)
                 {
                     ScoreManager.currency = myHelper;
+                    // Checked on the snapped balance, which decides between the win message and
+                    // the next minigame.
+                    bool won = CheckForGameWin();
+                    ScoreManager.gameWon = CheckForGameWin();
                     ScoreManager.instance.UpdateCurrencyText();
                     ScoreManager.week++;
                     yield return Timing.WaitForSeconds(1f);
@@ -146,13 +146,13 @@ public class SummaryManager : MonoBehaviour {
             // with a loss of 500, it takes 50 steps to reach 1500.
             while (ScoreManager.currency >= myHelper)
             {
-                // A balance of 0 or below at the snapping step ends the game instead of loading
-                // the minigame.
-                bool lost = CheckForGameOver();
-                ScoreManager.gameOver = CheckForGameOver();
                 if (ScoreManager.currency < myHelper + 10)
                 {
                     ScoreManager.currency = myHelper;
+                    // A snapped balance of 0 or below ends the game instead of loading the
+                    // minigame.
+                    bool lost = CheckForGameOver();
+                    ScoreManager.gameOver = CheckForGameOver();
                     ScoreManager.instance.UpdateCurrencyText();
                     ScoreManager.week++;
                     yield return Timing.WaitForSeconds(1f);

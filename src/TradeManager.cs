@@ -54,7 +54,7 @@ public class TradeManager : MonoBehaviour
     private bool hasToldPaymentMethods = true;
     private bool hasToldAccept = true;
 
-    private Vector2[] togglePositions = new Vector2[4];
+    private Vector2[] togglePositions;
 
     private void Awake()
     {
@@ -102,11 +102,16 @@ public class TradeManager : MonoBehaviour
             toggle.GetComponent<Toggle>().interactable = true;
         }
 
-        for (int i = 0; i < tradeToggles.Length; i++)
+        // The layout positions of all four toggles are recorded on the first trade, before
+        // CenterAvailableToggles has moved any. It uses these slots when it rearranges the
+        // toggles that are showing.
+        if (togglePositions == null)
         {
-            // The layout positions of all four toggles are recorded here. CenterAvailableToggles
-            // uses these slots when it rearranges the toggles that are showing.
-            togglePositions[i] = tradeToggles[i].GetComponent<RectTransform>().anchoredPosition;
+            togglePositions = new Vector2[4];
+            for (int i = 0; i < tradeToggles.Length; i++)
+            {
+                togglePositions[i] = tradeToggles[i].GetComponent<RectTransform>().anchoredPosition;
+            }
         }
 
         // A condition is rolled once per trade and kept on the trade afterwards, so reopening it
@@ -284,6 +289,9 @@ public class TradeManager : MonoBehaviour
         availableTerms.Clear();
 
         ForwardersByContinent();
+
+        if (currentTrade.hasBuyerConditions)
+            CheckBuyerCondition(availableTerms.ToArray());
     }
 
     void CenterAvailableToggles()
@@ -474,8 +482,8 @@ public class TradeManager : MonoBehaviour
                 if (pages[currentPage - 1].selectedTerm != current[i])
                     ActivateTradeTerm(current[i]);
 
-                // currentPage is at least 1 here, because this method runs only from the incoterm
-                // and payment pages.
+                // currentPage is at least 1 here, because this method runs only from the
+                // forwarder, incoterm and payment pages.
                 pages[currentPage - 1].toggle = i;
 
                 ChangeToggleAlpha(.6f);
@@ -1011,7 +1019,6 @@ public class TradeManager : MonoBehaviour
 
                 HideArrow(true);
 
-                ShowAcceptButton();
                 HideInfoButtons();
 
                 //Tutorial

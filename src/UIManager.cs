@@ -168,13 +168,13 @@ public class UIManager : MonoBehaviour {
 
     void Start () {
         // Locates the buttons, character, character text and gets the features that are needed
-        HookUpButtons();
-        InfoPanelText = CharacterObject.GetComponentInChildren<Text>();
         if (CharacterObject == null)
         {
             CharacterObject = GameObject.Find("TutorialCharacter");
             moneyShower = CharacterObject.transform.Find("MoneyShower").gameObject;
         }
+        HookUpButtons();
+        InfoPanelText = CharacterObject.GetComponentInChildren<Text>();
         TutorialCharacterPositionMiddle();
         characterAnim = CharacterObject.GetComponent<Animator>();
 
@@ -228,6 +228,7 @@ public class UIManager : MonoBehaviour {
         {
             hqButton.GetComponent<Animator>().SetBool("glow", false);
             hqButton.transform.Find("Glow").gameObject.SetActive(false);
+            hqButton.transform.Find("TutorialHand").gameObject.SetActive(false);
         }
     }
 
@@ -481,6 +482,7 @@ public class UIManager : MonoBehaviour {
             SummaryManager.instance.TransportGoods();
         }
         transportTutorial = false;
+        finishTutorial = false;
         // The Hide flag is reset before deactivating, so the next ShowInfo starts from the visible
         // pose.
         characterAnim.SetBool("Hide", false);

@@ -38,7 +38,7 @@ public class TradeTests
     [Fact]
     public void TheTradeWindowWalksThePagesAndEachToggleMovesRiskAndProfit()
     {
-        Game.StartLateGame(products: 100000);
+        Game.StartLateGame(products: 100000, seed: 2);
         string country = Game.Offers("Asia")[0];
         string screen = Game.Run("click Asia", "wait 5", "click " + country);
         Trade trade = TradeCreator.instance.selectedTrade;
@@ -85,8 +85,8 @@ public class TradeTests
         Assert.Contains("Toggle4/Label: Confirmed Documentary Credit", screen);
         screen = Game.Run("click RightArrow");
         Assert.Contains("SummaryText: Please choose a forwarder, incoterm and payment method", screen);
-        screen = Game.Run("click Accept");
         Assert.Contains("Term: Close the Deal?", screen);
+        Assert.DoesNotContain("TradeWindow/Accept", screen);
         Assert.False(trade.tradeAccepted);
 
         screen = Game.Run("click TradeWindow/Close", "wait 0.6");
@@ -110,6 +110,8 @@ public class TradeTests
             Assert.Equal(shown, toggles);
             Game.Run("click TradeWindow/Close", "wait 0.6", "click 8 -4.5", "wait 5");
         }
+        Game.Run("click Europe", "wait 5", "click " + Game.Offers("Europe")[0], "click RightArrow", "click Toggle1", "click RightArrow");
+        Assert.Equal(new[] { 120f, 40f, -40f, -120f }, TradeManager.instance.tradeToggles.Select(t => ((RectTransform)t.transform).anchoredPosition.y));
     }
 
     [Fact]
@@ -123,17 +125,34 @@ public class TradeTests
         Assert.Equal(MapManager.mapStates.Continent, MapManager.instance.currentState);
     }
 
-    [Fact]
-    public void APaymentConditionOfTheBuyerPreselectsAndLocksThatMethod()
+    /// <summary>Opens an Asia offer whose buyer asks for this term.</summary>
+    static Trade OpenWithCondition(string country, TradeTerms condition)
     {
-        Game.StartLateGame(products: 100000);
-        string country = Game.Offers("Asia")[0];
-        Game.Run("click Asia", "wait 5");
         TradeCreator.instance.SelectTrade(Game.Find(country));
         Trade trade = TradeCreator.instance.selectedTrade;
         trade.hasBuyerConditions = true;
-        trade.buyerCondition = TradeTermCreator.instance.paymentMethods[1];
-        string screen = Game.Run("click " + country);
+        trade.buyerCondition = condition;
+        Game.Run("click " + country);
+        return trade;
+    }
+
+    [Fact]
+    public void AConditionOfTheBuyerPreselectsAndLocksThatVehicleOrMethod()
+    {
+        Game.StartLateGame(products: 100000);
+        string[] offers = Game.Offers("Asia");
+        Game.Run("click Asia", "wait 5");
+        Trade shipped = OpenWithCondition(offers[1], TradeTermCreator.instance.modesOfTransport[1]);
+        string screen = Game.Run("click RightArrow");
+        Assert.Equal(new[] { false, true, false, false }, TradeManager.instance.tradeToggles.Select(t => t.GetComponent<Toggle>().isOn));
+        Assert.False(Game.Get<Toggle>("Toggle1").interactable);
+        Assert.Contains($"TradeWindow/Risk: {Mathf.Round(shipped.countryRisk + shipped.variableRisk * 0.8f)}%", screen);
+        Assert.Contains("Toggle1/Label: FOB", Game.Run("click Toggle1", "click RightArrow"));
+        Game.Run("click TradeWindow/Close", "wait 0.6");
+
+        string country = offers[0];
+        Trade trade = OpenWithCondition(country, TradeTermCreator.instance.paymentMethods[1]);
+        screen = Game.Screen;
         Assert.Contains("BuyerCondition: Collection", screen);
         Game.Run("click RightArrow", "click Toggle1", "click RightArrow", "click Toggle4");
         screen = Game.Run("click RightArrow");

@@ -146,6 +146,11 @@ public class WeekTests
     [Fact]
     public void LosingEverythingEndsTheGameWithStatsAndANewGame()
     {
+        RunWeek(105, -105);
+        Game.Run("wait 3");
+        Assert.Equal((0, true), (ScoreManager.currency, ScoreManager.gameOver));
+        Assert.Equal("== _worldmap ==", Game.Screen.Split('\n')[0]);
+
         RunWeek(100, -600);
         string screen = Game.Run("wait 3");
         Assert.Equal(-500, ScoreManager.currency);
@@ -170,6 +175,10 @@ public class WeekTests
     [Fact]
     public void ReachingOneHundredThousandWinsWithTheMoneyShower()
     {
+        RunWeek(99950, 50);
+        Game.Run("wait 2");
+        Assert.Equal((100000, true), (ScoreManager.currency, ScoreManager.gameWon));
+
         RunWeek(99500, 600);
         Game.Run("wait 2");
         Assert.True(ScoreManager.gameWon);

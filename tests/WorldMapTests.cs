@@ -111,6 +111,7 @@ public class WorldMapTests
         Assert.True(Game.Find("N-America").GetComponent<ContinentScript>().isUnlocked);
         screen = Game.Run("wait 1");
         Assert.Contains("InfoText: North", screen);
+        Assert.Equal(new Vector3(0, 0, -10), Camera.main.transform.position);
         Game.Run("click Button", "wait 0.5", "click Button", "wait 1", "click Button", "wait 1");
         Assert.Equal(MapManager.mapStates.World, MapManager.instance.currentState);
 
