@@ -35,7 +35,7 @@ public class MapManager : MonoBehaviour
         {
             if (!mapManager)
             {
-                mapManager = FindObjectOfType(typeof(MapManager)) as MapManager;
+                mapManager = FindObjectOfType<MapManager>();
 
                 if (!mapManager)
                 {

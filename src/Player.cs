@@ -52,7 +52,7 @@ public class Player : MonoBehaviour
         myAnim.SetTrigger("Die");
 
         // Disable colliders
-        Collider2D[] disableColliders = GetComponents<Collider2D>() as Collider2D[];
+        Collider2D[] disableColliders = GetComponents<Collider2D>();
 
         foreach(Collider2D coll in disableColliders)
         {

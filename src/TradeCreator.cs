@@ -122,7 +122,7 @@ public class TradeCreator : MonoBehaviour {
             return 25f;
         }
 
-        return Mathf.Round((float)UnityEngine.Random.Range(10, 40));
+        return Mathf.Round(UnityEngine.Random.Range(10, 40));
     }
 
     int RandomDemand(Trade trade, GameObject country) {

@@ -244,7 +244,7 @@ public class UIManager : MonoBehaviour {
         ContinentScript[] regions = FindObjectsOfType<ContinentScript>();
         foreach (ContinentScript continent in regions)
         {
-            continent.GetComponent<ContinentScript>().HideAllIcons();
+            continent.HideAllIcons();
         }
 
         HideUI();
