@@ -71,7 +71,7 @@ public class PickupSpawner : MonoBehaviour
         float randomHeight = this.transform.position.y + Random.Range(0f, maxHeightFromSpawner);
         Vector3 pickupPosition = new Vector3(this.transform.position.x, randomHeight, this.transform.position.z);
 
-        GameObject spawnedWatch = Instantiate(timePickup, pickupPosition, Quaternion.identity);
+        Instantiate(timePickup, pickupPosition, Quaternion.identity);
 
         timeSinceLastTimeSpawn = 0f;
         timeUntilNextTimeSpawn = Random.Range(minTimeBetweenTimeSpawns, maxTimeBetweenTimeSpawns);

@@ -59,8 +59,6 @@ public class Player : MonoBehaviour
             coll.enabled = false;
         }
 
-        GetComponents<Collider2D>();
-
         this.playerRigidbody.velocity = new Vector2(0, 7);
         this.playerRigidbody.angularVelocity = 200;
         this.playerRigidbody.gravityScale = 3;

@@ -88,16 +88,15 @@ public class SummaryManager : MonoBehaviour {
     // This counts the currency towards the players total
     IEnumerator<float> goingToNextWeek()
     {
-        var myCurr = ScoreManager.currency;
         // The target balance; for example, 5000 plus a profit of 1250 gives 6250.
-        var myHelper = myCurr + totalProfit;
+        var targetCurrency = ScoreManager.currency + totalProfit;
 
         if (totalProfit > 0)
         {
             // Counts up by 100 every 0.05 s and spawns a coin each step, then snaps to the target
             // once within 100 of it. From 5000 to 6250 this takes 12 steps, and the snap happens
             // at 6200.
-            while (ScoreManager.currency <= myHelper)
+            while (ScoreManager.currency <= targetCurrency)
             {
                 // Hides the transport vehicles after the first week
                 if (ScoreManager.week == 2)
@@ -109,18 +108,17 @@ public class SummaryManager : MonoBehaviour {
                     }
                 }
 
-                if (ScoreManager.currency >= myHelper - 100)
+                if (ScoreManager.currency >= targetCurrency - 100)
                 {
-                    ScoreManager.currency = myHelper;
+                    ScoreManager.currency = targetCurrency;
                     // Checked on the snapped balance, which decides between the win message and
                     // the next minigame.
-                    bool won = CheckForGameWin();
                     ScoreManager.gameWon = CheckForGameWin();
                     ScoreManager.instance.UpdateCurrencyText();
                     ScoreManager.week++;
                     yield return Timing.WaitForSeconds(1f);
                     // On a win no scene is loaded; play stops at the info message.
-                    if (won)
+                    if (ScoreManager.gameWon)
                     {
                         UIManager.instance.ShowInfo(FlavourTexts.instance.gameWon);
                     }
@@ -131,7 +129,7 @@ public class SummaryManager : MonoBehaviour {
                     yield break;
                 }
 
-                if (ScoreManager.currency < myHelper)
+                if (ScoreManager.currency < targetCurrency)
                 {
                     ScoreManager.instance.AddCurrency(100);
                     SpawnCoin();
@@ -144,19 +142,18 @@ public class SummaryManager : MonoBehaviour {
         {
             // Counts down by 10 every 0.01 s, then snaps once within 10 of the target. From 2000
             // with a loss of 500, it takes 50 steps to reach 1500.
-            while (ScoreManager.currency >= myHelper)
+            while (ScoreManager.currency >= targetCurrency)
             {
-                if (ScoreManager.currency < myHelper + 10)
+                if (ScoreManager.currency < targetCurrency + 10)
                 {
-                    ScoreManager.currency = myHelper;
+                    ScoreManager.currency = targetCurrency;
                     // A snapped balance of 0 or below ends the game instead of loading the
                     // minigame.
-                    bool lost = CheckForGameOver();
                     ScoreManager.gameOver = CheckForGameOver();
                     ScoreManager.instance.UpdateCurrencyText();
                     ScoreManager.week++;
                     yield return Timing.WaitForSeconds(1f);
-                    if (lost)
+                    if (ScoreManager.gameOver)
                     {
                         UIManager.instance.ShowInfo(FlavourTexts.instance.gameOver);
                     }
@@ -167,7 +164,7 @@ public class SummaryManager : MonoBehaviour {
                     yield return Timing.WaitForOneFrame;
                     yield break;
                 }
-                if (ScoreManager.currency > myHelper)
+                if (ScoreManager.currency > targetCurrency)
                 {
                     ScoreManager.instance.RemoveCurrency(10);
                 }
@@ -185,7 +182,7 @@ public class SummaryManager : MonoBehaviour {
 
     void SpawnCoin()
     {
-        GameObject coin = Instantiate(this.coin, GameObject.Find("Header").transform);
+        Instantiate(coin, GameObject.Find("Header").transform);
     }
 
     // Renders the tutorial if first encounter, if not, begins the transportation animation
