@@ -32,8 +32,8 @@ public class MinigameTutorialManager : MonoBehaviour
         characterAnim = tutorialCharacter.GetComponent<Animator>();
         InfoPanelText = tutorialCharacter.GetComponentInChildren<Text>();
 
-        Button cinfo = tutorialCharacter.transform.Find("Button").GetComponent<Button>();
-        cinfo.onClick.AddListener(() => CloseInfo());
+        Button closeInfoButton = tutorialCharacter.transform.Find("Button").GetComponent<Button>();
+        closeInfoButton.onClick.AddListener(() => CloseInfo());
 
         tutorialHand.SetActive(false);
         if (ScoreManager.hqLevel == 0)

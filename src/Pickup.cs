@@ -2,11 +2,11 @@ using UnityEngine;
 
 public class Pickup : MonoBehaviour 
 {	
-	private Rigidbody2D obstacleRigidbody;
+	private Rigidbody2D pickupRigidbody;
 
 	void Start () 
 	{
-		obstacleRigidbody = GetComponent<Rigidbody2D>();		
+		pickupRigidbody = GetComponent<Rigidbody2D>();		
 	}
 
     void OnTriggerEnter2D(Collider2D otherCollider)

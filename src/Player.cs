@@ -168,8 +168,8 @@ public class Player : MonoBehaviour
         timePickup.GetComponent<ParticleSystem>().Play();
 
         float time = 0;
-        SpriteRenderer alpha = timePickup.GetComponent<SpriteRenderer>();
-        Color origColor = alpha.color;
+        SpriteRenderer pickupRenderer = timePickup.GetComponent<SpriteRenderer>();
+        Color origColor = pickupRenderer.color;
         Color targetColor = new Color(1f, 1f, 1f, 0.1f);
         
         Vector3 origScale = timePickup.transform.localScale;
@@ -185,7 +185,7 @@ public class Player : MonoBehaviour
             // This lerps the world position from the local position, so the two only agree while
             // the pickup has no parent offset.
             timePickup.transform.position = Vector3.Lerp(origPosition, targetPosition, time);
-            alpha.color = Color.Lerp(origColor, targetColor, time);
+            pickupRenderer.color = Color.Lerp(origColor, targetColor, time);
             time += Time.deltaTime;
 
             yield return null;

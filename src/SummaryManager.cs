@@ -244,17 +244,17 @@ public class SummaryManager : MonoBehaviour {
         ScrollContentParent.GetComponent<RectTransform>().sizeDelta = new Vector2(536,mySize);
         ScrollContentParent.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, (-mySize / 2) + 270);
 
-        float myPos;
+        float headerPos;
         if (mySize < 0)
         {
-            myPos =  (Mathf.Abs(mySize) - 26);
+            headerPos =  (Mathf.Abs(mySize) - 26);
         }
         else
         {
             // The header sits 26 units below the top edge, at 562 for a height of 1176.
-            myPos =  (mySize / 2 - 26);
+            headerPos =  (mySize / 2 - 26);
         }
-        headerText.transform.parent.GetComponent<RectTransform>().anchoredPosition = new Vector2(3.3f, myPos);
+        headerText.transform.parent.GetComponent<RectTransform>().anchoredPosition = new Vector2(3.3f, headerPos);
 
         headerText.text = "Issue of Week  " + ScoreManager.week.ToString();
         if (tradeInfoObjects == null)
@@ -263,11 +263,11 @@ public class SummaryManager : MonoBehaviour {
 
         // The first entry is placed 171 below the header, each later one tradeDistance lower, and
         // the footer goes at the next free slot.
-        float myPos1 = headerText.transform.parent.GetComponent<RectTransform>().anchoredPosition.y - 171;
+        float entryPos = headerText.transform.parent.GetComponent<RectTransform>().anchoredPosition.y - 171;
         for (int i = 0; i < trades.Length; i++)
         {
             currentSummary = Instantiate(tradeInfoObj, ScrollContentParent);
-            currentSummary.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, myPos1);
+            currentSummary.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, entryPos);
             currentSummary.transform.Find("Trade").GetComponent<Text>().text = "Trade with " + trades[i].tradeId;
             currentSummary.transform.Find("flavourtext").GetComponent<Text>().text = trades[i].flavourText;
             currentSummary.transform.Find("Profit").GetComponent<Text>().text = "Profit: " + trades[i].finalProfit.ToString();
@@ -278,9 +278,9 @@ public class SummaryManager : MonoBehaviour {
             if (trades[i].didFail && trades[i].finalProfit > 0)
                 currentSummary.transform.Find("Status").GetComponent<Image>().sprite = tradeSuccess[1];
             tradeInfoObjects.Add(currentSummary);
-            myPos1 -= tradeDistance;
+            entryPos -= tradeDistance;
         }
-        InsertSummaryFooter(myPos1);
+        InsertSummaryFooter(entryPos);
     }
     // The text that is shown after all of the weeks trades are executed
     private void InsertSummaryFooter(float pos)
@@ -296,15 +296,15 @@ public class SummaryManager : MonoBehaviour {
         // Sized by tradeAmount from NextWeek, so this week's logged trades must number exactly
         // that. More would throw IndexOutOfRangeException, and fewer would leave null slots.
         Trade[] trades = new Trade[tradeAmount];
-        int helper = 0;
+        int count = 0;
         // Scans keys 0 to Count-1, which matches the consecutive keys SaveTrade assigns.
         for (int i = 0; i < ScoreManager.instance.tradeLog.Count; i++)
         {
             // Matches the current week, so this must run before goingToNextWeek advances it.
             if (ScoreManager.instance.tradeLog.ContainsKey(i) && ScoreManager.instance.tradeLog[i].week == ScoreManager.week)
             {
-                trades[helper] = ScoreManager.instance.tradeLog[i];
-                helper++;
+                trades[count] = ScoreManager.instance.tradeLog[i];
+                count++;
             }
         }
         return trades;
@@ -333,15 +333,15 @@ public class SummaryManager : MonoBehaviour {
     public void TransportGoods()
     {
         // Each vehicle leaves 2 s after the previous one; 3 trades leave at 0, 2 and 4 s.
-        float myDlay = 0f;
+        float departureDelay = 0f;
         Trade[] trades = GetThisWeekTrades();
         for (int i = 0; i < trades.Length; i++)
         {
             // The cast truncates toward zero, so 149.9 counts as 149. The sum feeds both the
             // footer and the currency count.
             totalProfit += (int)trades[i].finalProfit;
-            Timing.RunCoroutine(InitializeTransport(myDlay, trades[i]));
-            myDlay += 2f;
+            Timing.RunCoroutine(InitializeTransport(departureDelay, trades[i]));
+            departureDelay += 2f;
         }
     }
     IEnumerator<float> InitializeTransport(float delay, Trade trade)

@@ -34,8 +34,8 @@ public class TradeCreator : MonoBehaviour {
         }
         if (ScoreManager.instance.tradeTutorial) {
             int tradesToSpawn = 2;
-            List<int> counInt = new List<int>();
-            counInt.Clear();
+            List<int> countriesInt = new List<int>();
+            countriesInt.Clear();
             {
                 int countryID;
                 for (int a = 0; a < tradesToSpawn; a++) {
@@ -43,8 +43,8 @@ public class TradeCreator : MonoBehaviour {
                     // countries are found; with fewer than two countries it never ends.
                     countryID = UnityEngine.Random.Range(0, countries.Length);
 
-                    if (!counInt.Contains(countryID)) {
-                        counInt.Add(countryID);
+                    if (!countriesInt.Contains(countryID)) {
+                        countriesInt.Add(countryID);
                     } else {
                         tradesToSpawn++;
                     }
@@ -53,8 +53,8 @@ public class TradeCreator : MonoBehaviour {
                 }
             }
 
-            for (int b = 0; b < counInt.Count; b++) {
-                MakeTrade(countries[counInt[b]]);
+            for (int b = 0; b < countriesInt.Count; b++) {
+                MakeTrade(countries[countriesInt[b]]);
             }
             
         }else {

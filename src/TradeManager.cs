@@ -235,9 +235,9 @@ public class TradeManager : MonoBehaviour
     void GetBuyerCondition(Trade trade)
     {
         //20% to get a Buyeremand
-        int buyerAmountChance = Random.Range(0, 100);
+        int buyerConditionChance = Random.Range(0, 100);
 
-        if (buyerAmountChance < 80)
+        if (buyerConditionChance < 80)
         {
             trade.hasBuyerConditions = false;
             trade.buyerCondition = new TradeTerms();
