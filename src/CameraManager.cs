@@ -83,8 +83,8 @@ public class CameraManager : MonoBehaviour
 
             Vector3 newPos = Camera.main.transform.position;
 
-            // Zooms back to 5, the same value camSize sets in Start.
-            Camera.main.orthographicSize = Mathf.MoveTowards(newZoom, 5f, camSpeed * Time.deltaTime);
+            // Zooms back to camSize, the size set in Start.
+            Camera.main.orthographicSize = Mathf.MoveTowards(newZoom, camSize, camSpeed * Time.deltaTime);
 
             Camera.main.transform.position = new Vector3(
                 Mathf.MoveTowards(newPos.x, camInitPos.x, 10f * Time.deltaTime),

@@ -180,7 +180,7 @@ public class ScoreManager : MonoBehaviour {
             {
                 UIManager.instance.CloseHQ();
                 UIManager.instance.ShowInfo(FlavourTexts.instance.tutorial2);
-                instance.tutorial = false;
+                tutorial = false;
             }
         }
         else

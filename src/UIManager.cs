@@ -181,8 +181,8 @@ public class UIManager : MonoBehaviour {
         // Hands from the tutorial are hidden at the start
         if (ScoreManager.hqLevel > -1)
         {
-            hqButton.transform.Find("TutorialHand").gameObject.SetActive(false); ;
-            nextWeekButton.transform.Find("TutorialHand").gameObject.SetActive(false); ;
+            hqButton.transform.Find("TutorialHand").gameObject.SetActive(false);
+            nextWeekButton.transform.Find("TutorialHand").gameObject.SetActive(false);
         }
 
         // Gives the user the tutorial on how to transfer products
@@ -222,7 +222,7 @@ public class UIManager : MonoBehaviour {
         if (ScoreManager.currency > ScoreManager.instance.HQlevelcost && ScoreManager.hqLevel > 0 && ScoreManager.hqLevel < 10)
         {
             hqButton.GetComponent<Animator>().SetBool("glow", true);
-            hqButton.transform.Find("TutorialHand").gameObject.SetActive(true); ;
+            hqButton.transform.Find("TutorialHand").gameObject.SetActive(true);
         }
         else
         {
@@ -682,12 +682,12 @@ public class UIManager : MonoBehaviour {
                 characterAnim.SetBool("Hide", true);
                 // The 0.5 second delay lets the Hide animation play before the object is
                 // deactivated.
-                base.Invoke("InfoHide", 0.5f);
+                Invoke("InfoHide", 0.5f);
                 if (ScoreManager.gameOver || ScoreManager.gameWon)
                 {
                     // When the game has ended, stats open at the same moment the dialogue starts
                     // hiding, and the map stays paused.
-                    instance.ShowStats();
+                    ShowStats();
                     MapManager.instance.ChangeMapState(MapManager.mapStates.Pause);
                 }
             }
