@@ -531,7 +531,7 @@ public class TradeManager : MonoBehaviour
     /// <summary>
     /// Depending on which Forwarder/Mode of Transport is selected, different Incoterms are possible
     /// </summary>
-    /// <param name="modeofTransport"></param>
+    /// <param name="modeOfTransport"></param>
     void GetIncoterms(TradeTerms modeOfTransport)
     {
         tradeToggles[0].SetActive(true);
